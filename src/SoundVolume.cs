@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SoundVolume : MonoBehaviour {
+
+	public StrasserController Strasser;
+	public GameObject Ghosts;
+
+	public static float Volume;
+
+	void Start() {
+		SliderValueChanged(GetComponent<Slider>().value);
+	}
+
+	public void SliderValueChanged(float value)
+	{
+		Volume = value;
+
+		Strasser.AudioSource.volume = value;
+		foreach (Transform ghostContainer in Ghosts.transform)
+		{
+			var audioSource = ghostContainer.gameObject.GetComponent<GhostController>().AudioSource;
+			if(audioSource) {
+				audioSource.volume = value;
+			}
+		}
+
+		GUI.FocusControl("Strasser");
+	}
+}
