@@ -72,6 +72,7 @@ public class GameMusic : MonoBehaviour {
 
         AudioSource.Play();
         displayText.text = AudioSource.clip.name;
-        GetComponent<MusicDisplayFader>().FadeTo(0, TextFadeTime);
+        var fader = GetComponent<MusicDisplayFader>();
+        fader.StartCoroutine(fader.FadeTo(0, TextFadeTime));
     }
 }

@@ -24,7 +24,7 @@ public class MusicDisplayFader : MonoBehaviour, IPointerEnterHandler, IPointerEx
         StartCoroutine(FadeTo(1, FadeInTime));
     }
 
-    private void Start() {
+    private void Awake() {
 
         button = GetComponent<Button>();
         ColorBlock colors = button.colors;
@@ -37,7 +37,7 @@ public class MusicDisplayFader : MonoBehaviour, IPointerEnterHandler, IPointerEx
     public IEnumerator FadeTo(float targetAlpha, float fadeDuration) {
         float t = 0;
         while (t <= 1) {
-            // Interpolation always starts from the alphas captured in Start, not the current ones,
+            // Interpolation always starts from the alphas captured in Awake, not the current ones,
             // so each fade moves linearly from those toward the target.
             Color newNormal = alpha(normal, Mathf.Lerp(normal.a, targetAlpha, t));
             Color newHighlight = alpha(highlight, Mathf.Lerp(highlight.a, targetAlpha, t));
