@@ -34,6 +34,9 @@ public static class Host {
             else if (words[0] == "show") {
                 show();
             }
+            else if (!new[] { "click", "slide", "enter", "exit" }.Contains(words[0])) {
+                throw new ArgumentException("unknown command " + words[0]);
+            }
             else {
                 var target = GameObject.Find(words[1]) ?? throw new ArgumentException("no object " + words[1]);
                 switch (words[0]) {
@@ -56,13 +59,11 @@ public static class Host {
                             handler.OnPointerExit(new PointerEventData());
                         }
                         break;
-                    default:
-                        throw new ArgumentException("unknown command " + words[0]);
                 }
             }
         }
         catch (Exception e) {
-            Console.Error.WriteLine($"{line}: {e.Message}");
+            Console.Error.WriteLine($"{line}: {(e is ArgumentException ? e.Message : e)}");
         }
     }
 
@@ -72,7 +73,7 @@ public static class Host {
             show(root.transform, "  ");
         }
         Console.WriteLine("prefs:" + string.Concat(new[] { "score", "time", "sound", "music" }.Where(PlayerPrefs.HasKey)
-            .Select(k => $" {k}={(k.Length == 5 ? PlayerPrefs.GetFloat(k) : PlayerPrefs.GetInt(k))}")));
+            .Select(k => $" {k}={PlayerPrefs.GetFloat(k).ToString(CultureInfo.InvariantCulture)}")));
     }
 
     static void show(Transform transform, string indent) {

@@ -1,6 +1,7 @@
 // Plays the example's scenes through the player loop with the example's input commands. Each test
 // starts the program anew with Random seeded, and fails when a script writes an exception.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,6 +13,7 @@ using Xunit;
 public abstract class GameTest : IDisposable {
     readonly StringWriter errors = new StringWriter();
     protected StrasserController strasser;
+    readonly HashSet<GhostController> touched = new HashSet<GhostController>();
 
     protected GameTest() {
         Console.SetError(errors);
@@ -62,7 +64,8 @@ public abstract class GameTest : IDisposable {
     // Moves a ghost that harms onto Strasser, as its wandering would, and runs a frame.
     protected GhostController touchGhost() {
         GhostController ghost = null;
-        Assert.True(until(() => (ghost = all<GhostController>("Ghosts").FirstOrDefault(g => g.Harms && g.GetComponent<SpriteRenderer>().color.a >= .8f)) != null, 30));
+        Assert.True(until(() => (ghost = all<GhostController>("Ghosts").FirstOrDefault(g => g.Harms && g.GetComponent<SpriteRenderer>().color.a >= .8f && !touched.Contains(g))) != null, 30));
+        touched.Add(ghost);
         ghost.transform.position = strasser.transform.position;
         run("1");
         return ghost;

@@ -18,14 +18,14 @@ public class RuleTests : GameTest {
 
     [Fact]
     public void AnyKeySkipsTheSplash() {
-        run("1 Return");
+        run("1 UpArrow");
         Assert.Equal(1, scene);
     }
 
     [Fact]
     public void NoDamageAgainWithinTheCooldown() {
         play();
-        Assert.True(until(() => all<GhostController>("Ghosts").Count(g => g.Harms && g.GetComponent<SpriteRenderer>().color.a >= .8f) >= 2, 30));
+        Assert.True(until(() => all<GhostController>("Ghosts").Count(g => g.Harms) >= 2, 30));
         touchGhost();
         touchGhost();
         Assert.Equal(.25f, strasser.stress);

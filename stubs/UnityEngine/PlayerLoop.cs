@@ -163,6 +163,9 @@ namespace UnityEngine {
             foreach (var component in original.components) {
                 var componentCopy = (Component)component.copy();
                 componentCopy.gameObject = copy;
+                if (componentCopy is MonoBehaviour script) {
+                    script.started = false;
+                }
                 copy.components.Add(componentCopy);
                 map[component] = componentCopy;
             }
@@ -257,7 +260,7 @@ namespace UnityEngine {
         public static float timeSinceLevelLoad => (float)(PlayerLoop.now - PlayerLoop.levelLoadTime);
     }
 
-    public enum KeyCode { None, Space, Escape, Return, UpArrow, DownArrow, RightArrow, LeftArrow }
+    public enum KeyCode { None, Space, Escape, UpArrow, DownArrow, RightArrow, LeftArrow }
 
     // Keys come from what the host holds each frame.
     public static class Input {
