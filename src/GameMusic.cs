@@ -47,11 +47,11 @@ public class GameMusic : MonoBehaviour {
         oldIndex = index;
         playTime = 0;
         // Redraws until the index differs from the previous track, so no track plays twice in a
-        // row.
+        // row, unless there is only one.
         do {
             index = Random.Range(0, Tracks.Count);
         }
-        while (index == oldIndex) ;
+        while (index == oldIndex && Tracks.Count > 1) ;
         setTrackAndPlay();
     }
 

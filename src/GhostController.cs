@@ -93,7 +93,7 @@ public class GhostController : MonoBehaviour {
     }
 
     private void playDelayedExplodeClip() {
-        int rand = (int)(Random.value * GhostSpawnScript.ExplodeClipsStatic.Count);
+        int rand = Random.Range(0, GhostSpawnScript.ExplodeClipsStatic.Count);
         AudioClip clip = GhostSpawnScript.ExplodeClipsStatic[rand];
         PlayAudio(clip);
     }

@@ -112,23 +112,23 @@ public class GhostSpawnScript : MonoBehaviour {
         }
         
         // When the tries run out, this tick spawns nothing.
-        if (tryCounter >= maxTries) {
+        if (tryCounter > maxTries) {
             return;
         }
         
         // With EachBossLevel 5, levels 5, 10 and 15 spawn from SpawnGhostsMaxi.
         if (levelCounter % EachBossLevel == 0) {
-            int rand = (int)(Random.value * SpawnGhostsMaxi.Count);
+            int rand = Random.Range(0, SpawnGhostsMaxi.Count);
             instance = (GameObject)Instantiate(SpawnGhostsMaxi[rand], pos, Quaternion.identity);
 
             if (Random.value < SpawnClipChance) {
-                int rand2 = (int)(Random.value * SpawnClips.Count);
+                int rand2 = Random.Range(0, SpawnClips.Count);
                 AudioClip clip = SpawnClips[rand2];
                 instance.GetComponent<GhostController>().PlayAudio(clip);
             }
         }
         else {
-            int rand = (int)(Random.value * SpawnGhosts.Count);
+            int rand = Random.Range(0, SpawnGhosts.Count);
             instance = (GameObject)Instantiate(SpawnGhosts[rand], pos, Quaternion.identity);
         }
 
@@ -143,7 +143,7 @@ public class GhostSpawnScript : MonoBehaviour {
             // GetComponentInChildren includes the object itself, so this is the container's own
             // transform, whose children are the candidate points.
             Transform trns = ExtraLifeSpawnPoints.GetComponentInChildren<Transform>();
-            int rand = (int)(Random.value * trns.childCount);
+            int rand = Random.Range(0, trns.childCount);
             Vector3 pos = trns.GetChild(rand).transform.position;
             GameObject instance = (GameObject)Instantiate(ExtraLife, pos, Quaternion.identity);
             instance.transform.parent = trns.GetChild(rand).transform;
@@ -159,7 +159,7 @@ public class GhostSpawnScript : MonoBehaviour {
             GameObject instance;
             Vector2 offsetPos = (Vector2)Random.insideUnitCircle * 1.5f;
             Vector2 spawnPoint = pos + offsetPos;
-            int rand = (int)(Random.value * SpawnGhostsMiniStatic.Count);
+            int rand = Random.Range(0, SpawnGhostsMiniStatic.Count);
             instance = (GameObject)Instantiate(SpawnGhostsMiniStatic[rand], spawnPoint, Quaternion.identity);
             instance.transform.parent = GameObject.Find("Ghosts").transform;
             instance.GetComponent<GhostController>().vel = offsetPos / 30;

@@ -40,7 +40,7 @@ public class ItemDropper : MonoBehaviour {
     void spawn() {
 
         Vector2 pos = new Vector2(Random.Range(topLeft.x, botRight.x), Random.Range(topLeft.y, botRight.y));
-        int rand = (int)(Random.value * SpawnItems.Count);
+        int rand = Random.Range(0, SpawnItems.Count);
         GameObject instance = (GameObject)Instantiate(SpawnItems[rand], pos, Quaternion.identity);
         instance.transform.parent = this.transform;
 	}

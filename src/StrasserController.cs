@@ -215,7 +215,7 @@ public class StrasserController : MonoBehaviour {
                 break;
         }
 
-        var index = (int)(Random.value * clips.Count);
+        var index = Random.Range(0, clips.Count);
         AudioSource.clip = clips[index];
         AudioSource.Play();
 
@@ -290,7 +290,7 @@ public class StrasserController : MonoBehaviour {
             }
             timeLastDamageTaken = Time.time;
 
-            stress += DamagePerHit;
+            stress = Mathf.Min(stress + DamagePerHit, 1f);
             DamageIndicator.GetComponent<DamageIndicatorScript>().Show();
 
             playAudio(AudioClipCat.hurt);
@@ -380,7 +380,7 @@ public class StrasserController : MonoBehaviour {
 
         Gizmos.color = Color.green;
         foreach (Vector2 startingPoint in getRayCastStartPointArray()) {
-            Gizmos.DrawLine(startingPoint, new Vector2(startingPoint.x , startingPoint.y + GroundDetectorDepth));
+            Gizmos.DrawLine(startingPoint, new Vector2(startingPoint.x , startingPoint.y - GroundDetectorDepth));
         }
     }
 

@@ -1,6 +1,9 @@
 // One test a job of shared/JOBS.md, numbered as there.
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -216,6 +219,11 @@ public class JobTests : GameTest {
         Assert.Equal(1, button.colors.normalColor.a);
         run("exit Music", "30");
         Assert.InRange(button.colors.normalColor.a, .5f, .9f);
+        // A single track plays again when it ends, twice over, without hanging the game.
+        find<GameMusic>("Music").Tracks = new List<AudioClip> { track };
+        Assert.True(Task.Run(() => run("4800")).Wait(TimeSpan.FromSeconds(60)));
+        Assert.Same(track, music.clip);
+        Assert.True(music.isPlaying);
     }
 
     [Fact]

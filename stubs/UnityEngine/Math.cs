@@ -71,6 +71,7 @@ namespace UnityEngine {
         public static float Abs(float f) => Math.Abs(f);
         public static float Sign(float f) => f >= 0 ? 1 : -1;
         public static float Floor(float f) => MathF.Floor(f);
+        public static float Min(float a, float b) => Math.Min(a, b);
     }
 
     public static class Random {
