@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine, written for this project from what src/ calls; not Unity's code.
 // Sound without output, an animator without a state machine, sprites without rendering.
-using System.Collections.Generic;
 
 namespace UnityEngine {
 
@@ -46,9 +45,9 @@ namespace UnityEngine {
 
     public class AnimationClip : Object {
         public float length { get; set; }
-        internal List<AnimationEvent> events = new List<AnimationEvent>();
 
-        public void AddEvent(AnimationEvent evt) => events.Add(evt);
+        // No clip plays, so its events are never sent.
+        public void AddEvent(AnimationEvent evt) { }
     }
 
     public class RuntimeAnimatorController : Object {
@@ -62,16 +61,15 @@ namespace UnityEngine {
         public bool IsName(string name) => clip.name == name;
     }
 
-    // Keeps its parameters and the last trigger; its state is always its controller's first clip.
+    // Keeps the last trigger; its state is always its controller's first clip.
     public class Animator : Behaviour {
         public float speed = 1;
         public RuntimeAnimatorController runtimeAnimatorController;
-        public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public string lastTrigger;
 
         public void SetTrigger(string name) => lastTrigger = name;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetFloat(string name, float value) { }
+        public void SetBool(string name, bool value) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { clip = runtimeAnimatorController.animationClips[0] };

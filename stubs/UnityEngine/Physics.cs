@@ -43,7 +43,7 @@ namespace UnityEngine {
 
     public class Rigidbody2D : Component {
         public Vector2 velocity;
-        public float mass = 1, gravityScale = 1, drag;
+        public float gravityScale = 1, drag;
         internal Vector2 force;
 
         // A force across the next physics step.
@@ -123,7 +123,7 @@ namespace UnityEngine {
             float dt = Time.deltaTime;
             var colliders = PlayerLoop.all<Collider2D>().Where(c => c.enabled).ToList();
             foreach (var body in PlayerLoop.all<Rigidbody2D>()) {
-                body.velocity += (gravity * body.gravityScale + body.force / body.mass) * dt;
+                body.velocity += (gravity * body.gravityScale + body.force) * dt;
                 body.velocity *= Math.Max(0, 1 - body.drag * dt);
                 body.force = new Vector2();
                 body.transform.position += (Vector3)(body.velocity * dt);
