@@ -157,7 +157,7 @@ public class GhostSpawnScript : MonoBehaviour {
     public static void SpawnMiniGhosts(Vector2 pos) { // static to allow calls from GhostController
         for (int i = 0; i < 4; i++) {
             GameObject instance;
-            Vector2 offsetPos = (Vector2)Random.insideUnitCircle * 1.5f;
+            Vector2 offsetPos = Random.insideUnitCircle * 1.5f;
             Vector2 spawnPoint = pos + offsetPos;
             int rand = Random.Range(0, SpawnGhostsMiniStatic.Count);
             instance = (GameObject)Instantiate(SpawnGhostsMiniStatic[rand], spawnPoint, Quaternion.identity);

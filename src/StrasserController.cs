@@ -322,7 +322,7 @@ public class StrasserController : MonoBehaviour {
 
     Sprite getSpriteForStress() {
         int count = StressSprites.Count;
-        float interval = 1.0f / ((float)count - 1f);
+        float interval = 1.0f / (count - 1f);
         int index = (int)Mathf.Floor(stress / interval);
         if (index > count-1) {
             index = count-1;
@@ -399,7 +399,7 @@ public class StrasserController : MonoBehaviour {
         int pointCount = 3;
         var startPointArray = new Vector2[pointCount];
 
-        float interval = shortenedBounds.size.x / (float)(pointCount - 1);
+        float interval = shortenedBounds.size.x / (pointCount - 1);
 
         for (int i = 0; i < pointCount; i++)
         {
