@@ -44,18 +44,18 @@ public class GhostSpawnScript : MonoBehaviour {
     public float SpawnClipChance;
     public float StrasserRepelRadius;
     /// <summary>
-    /// top-left spawn point
+    /// bottom-left spawn point
     /// </summary>
-    private Vector2 topLeft;
+    private Vector2 bottomLeft;
     /// <summary>
-    /// bottom-right spawn point
+    /// top-right spawn point
     /// </summary>
-    private Vector2 botRight;
+    private Vector2 topRight;
     /// <summary>
     /// Starts at int.MaxValue so it never matches a real level before the first extra life is
     /// placed.
     /// </summary>
-    private int extraLifeHasSpawned = int.MaxValue;
+    private int extraLifeSpawnLevel = int.MaxValue;
     private int levelCounter = 1;
 
     private void Awake() {
@@ -73,8 +73,8 @@ public class GhostSpawnScript : MonoBehaviour {
 
     void Start() {
         BoxCollider2D collider = GetComponent<BoxCollider2D>();
-        topLeft = collider.bounds.min;
-        botRight = collider.bounds.max;
+        bottomLeft = collider.bounds.min;
+        topRight = collider.bounds.max;
 
         InvokeRepeating("spawn", InitialDelay, SpawnCooldown);        
     }
@@ -96,7 +96,7 @@ public class GhostSpawnScript : MonoBehaviour {
     }
 
     private Vector2 getRandomPoint() {
-        return new Vector2(Random.Range(topLeft.x, botRight.x), Random.Range(topLeft.y, botRight.y));
+        return new Vector2(Random.Range(bottomLeft.x, topRight.x), Random.Range(bottomLeft.y, topRight.y));
     }
 
     private void spawn() {
@@ -138,8 +138,8 @@ public class GhostSpawnScript : MonoBehaviour {
     private void spawnExtraLife() {
 
         // The level after each boss level (6 and 11 with EachBossLevel 5) gets one extra life, and
-        // storing the level in extraLifeHasSpawned stops this per-frame call from placing more.
-        if (extraLifeHasSpawned != levelCounter && levelCounter % EachBossLevel == 1 && levelCounter > 1) {
+        // storing the level in extraLifeSpawnLevel stops this per-frame call from placing more.
+        if (extraLifeSpawnLevel != levelCounter && levelCounter % EachBossLevel == 1 && levelCounter > 1) {
             // GetComponentInChildren includes the object itself, so this is the container's own
             // transform, whose children are the candidate points.
             Transform trns = ExtraLifeSpawnPoints.GetComponentInChildren<Transform>();
@@ -147,7 +147,7 @@ public class GhostSpawnScript : MonoBehaviour {
             Vector3 pos = trns.GetChild(rand).transform.position;
             GameObject instance = (GameObject)Instantiate(ExtraLife, pos, Quaternion.identity);
             instance.transform.parent = trns.GetChild(rand).transform;
-            extraLifeHasSpawned = levelCounter;
+            extraLifeSpawnLevel = levelCounter;
         }
     }
     /// <summary>

@@ -13,13 +13,13 @@ public class ItemDropper : MonoBehaviour {
     public float DropCooldown;
     public float DropVelocity;
     /// <summary>
-    /// top-left spawn point
+    /// bottom-left spawn point
     /// </summary>
-    private Vector2 topLeft;
+    private Vector2 bottomLeft;
     /// <summary>
-    /// bottom-right spawn point
+    /// top-right spawn point
     /// </summary>
-    private Vector2 botRight;
+    private Vector2 topRight;
     public List<AudioClip> ScoreClips;
     public static List<AudioClip> ScoreClipsStatic = new List<AudioClip>();
 
@@ -28,8 +28,8 @@ public class ItemDropper : MonoBehaviour {
     }
     void Start () {
         BoxCollider2D collider = GetComponent<BoxCollider2D>();
-        topLeft = collider.bounds.min;
-        botRight = collider.bounds.max;
+        bottomLeft = collider.bounds.min;
+        topRight = collider.bounds.max;
 
         // Set here, before the first spawn, because falling items read this static every frame
         // instead of holding a reference.
@@ -39,7 +39,7 @@ public class ItemDropper : MonoBehaviour {
 
     void spawn() {
 
-        Vector2 pos = new Vector2(Random.Range(topLeft.x, botRight.x), Random.Range(topLeft.y, botRight.y));
+        Vector2 pos = new Vector2(Random.Range(bottomLeft.x, topRight.x), Random.Range(bottomLeft.y, topRight.y));
         int rand = Random.Range(0, SpawnItems.Count);
         GameObject instance = (GameObject)Instantiate(SpawnItems[rand], pos, Quaternion.identity);
         instance.transform.parent = this.transform;

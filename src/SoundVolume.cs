@@ -17,9 +17,9 @@ public class SoundVolume : MonoBehaviour {
 		Volume = value;
 
 		Strasser.AudioSource.volume = value;
-		foreach (Transform ghostContainer in Ghosts.transform)
+		foreach (Transform ghost in Ghosts.transform)
 		{
-			var audioSource = ghostContainer.gameObject.GetComponent<GhostController>().AudioSource;
+			var audioSource = ghost.gameObject.GetComponent<GhostController>().AudioSource;
 			if(audioSource) {
 				audioSource.volume = value;
 			}

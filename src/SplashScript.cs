@@ -63,11 +63,11 @@ public class SplashScript : MonoBehaviour {
 			loadNextLevel();
 		}
 
-        var tempbool = true;
+        var allDone = true;
 		foreach (var b in done)
 		{
             if (!b) {
-                tempbool = false;
+                allDone = false;
             }
 
 			if (b) {
@@ -75,7 +75,7 @@ public class SplashScript : MonoBehaviour {
             }
 		}
 
-		if (tempbool) {
+		if (allDone) {
 			loadNextLevel();
 		}
 
