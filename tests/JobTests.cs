@@ -1,4 +1,4 @@
-// One test a job of shared/JOBS.md, numbered as there.
+// One test a job the game offers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,7 @@ using Xunit;
 public class JobTests : GameTest {
 
     [Fact]
-    public void Job01_SplashFadesShowsControlsThenLoadsGame() {
+    public void SplashFadesShowsControlsThenLoadsGame() {
         var logo = find<SpriteRenderer>("Logo1");
         var controls = find<Text>("Controls");
         run("30");
@@ -26,7 +26,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job02_RunFacesDirectionWithCappedSpeed() {
+    public void RunFacesDirectionWithCappedSpeed() {
         play();
         var body = strasser.GetComponent<Rigidbody2D>();
         run("30 RightArrow");
@@ -41,7 +41,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job03_JumpDoubleJumpButNoThird() {
+    public void JumpDoubleJumpButNoThird() {
         play();
         var body = strasser.GetComponent<Rigidbody2D>();
         run("1 Space");
@@ -55,7 +55,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job04_PassUpThroughBranchLandDropThrough() {
+    public void PassUpThroughBranchLandDropThrough() {
         play();
         run("15 LeftArrow", "1 Space", "60");
         Assert.Equal(-.65f, strasser.transform.position.y, 2);
@@ -66,7 +66,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job05_ItemsFallAndScoreWhenCaught() {
+    public void ItemsFallAndScoreWhenCaught() {
         play();
         // Chases the lowest item until one is caught.
         Assert.True(until(() => {
@@ -85,7 +85,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job06_GhostsFadeInWanderFadeOutOrExplode() {
+    public void GhostsFadeInWanderFadeOutOrExplode() {
         play();
         GhostController ghost = null;
         Assert.True(until(() => (ghost = all<GhostController>("Ghosts").FirstOrDefault()) != null, 5));
@@ -108,7 +108,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job07_VisibleGhostHurtsAndTouchedGhostFadesOut() {
+    public void VisibleGhostHurtsAndTouchedGhostFadesOut() {
         play();
         var ghost = touchGhost();
         Assert.Equal(.25f, strasser.stress);
@@ -122,7 +122,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job08_ExtraLifeTouchedHeals() {
+    public void ExtraLifeTouchedHeals() {
         newStart(2); // a seed under which no ghost hurts Strasser on the way to the life
         play();
         ExtraLifeFadeOut life = null;
@@ -139,7 +139,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job09_TimeCountsAndStopsAtGameOver() {
+    public void TimeCountsAndStopsAtGameOver() {
         play();
         var time = find<Text>("Time");
         run("600");
@@ -151,7 +151,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job10_DeathEndsTheGameAndShowsTheMenu() {
+    public void DeathEndsTheGameAndShowsTheMenu() {
         play();
         var again = find<Image>("Again");
         die();
@@ -172,7 +172,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job11_AgainRestartsWithMusicGoingOn() {
+    public void AgainRestartsWithMusicGoingOn() {
         play();
         die();
         FallingItemScript.Score = 10;
@@ -189,7 +189,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job12_ResetSetsBestScoresToZero() {
+    public void ResetSetsBestScoresToZero() {
         play();
         run("600");
         die();
@@ -201,7 +201,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job13_MusicPlaysTracksAndShowsTheirNames() {
+    public void MusicPlaysTracksAndShowsTheirNames() {
         play();
         var music = find<AudioSource>("Music");
         var button = find<Button>("Music");
@@ -227,7 +227,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job14_VolumeSlidersSetSavedAndFadeOnHover() {
+    public void VolumeSlidersSetSavedAndFadeOnHover() {
         play();
         run("slide MusicSlider 0.3", "slide SoundSlider 0.4");
         Assert.Equal(.3f, find<AudioSource>("Music").volume);
@@ -249,7 +249,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job15_IdleAnimationsPlayTheirSoundLater() {
+    public void IdleAnimationsPlayTheirSoundLater() {
         play();
         var animator = strasser.GetComponent<Animator>();
         Assert.True(until(() => animator.lastTrigger != null, 30));
@@ -260,7 +260,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job16_EscapeQuitsAndSaves() {
+    public void EscapeQuitsAndSaves() {
         run("1 Escape");
         Assert.True(PlayerLoop.quitting);
         newStart();
@@ -271,7 +271,7 @@ public class JobTests : GameTest {
     }
 
     [Fact]
-    public void Job17_DebugColorsShowGroundAndDoubleJump() {
+    public void DebugColorsShowGroundAndDoubleJump() {
         play();
         strasser.DrawDebug = true;
         var material = strasser.GetComponent<Renderer>().sharedMaterial;
