@@ -153,7 +153,6 @@ public static class Scenes {
         var menuObject = obj("Menu", 0, 1);
         var menu = menuObject.AddComponent<MenuScript>();
         strasser.MenuScript = menu;
-        menu.Strasser = strasserObject;
         menu.AgainButton = button(obj("Again", -1, 0, menuObject.transform), menu.AgainClicked);
         menu.AgainButton.GetComponent<Image>().color = new Color(1, 1, 1, 0);
         menu.BestScoresTextfield = text(obj("BestScore", -2, 2, menuObject.transform), "");
@@ -170,7 +169,7 @@ public static class Scenes {
 
         // Volume sliders: pointer over the panel fades knobs and backgrounds in.
         var volume = obj("Volume", 7, -5).AddComponent<HoverFade>();
-        volume.SliderColor = volume.IconColor = Color.white;
+        volume.SliderColor = Color.white;
         volume.FadeInTime = .3f;
         volume.FadeOutTime = .5f;
         volume.MinVisibility = .2f;

@@ -7,7 +7,7 @@ namespace UnityEngine {
         public float length { get; set; }
     }
 
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { Custom }
 
     // Plays its clip from time; time advances by pitch, and playing stops at the clip's end.
     public class AudioSource : Behaviour {

@@ -31,12 +31,11 @@ namespace UnityEngine {
     // Its bounds follow the object's position and the absolute value of its scale.
     public class BoxCollider2D : Collider2D {
         public Vector2 size = new Vector2(1, 1);
-        public Vector2 offset;
 
         public override Bounds bounds {
             get {
                 float sx = Math.Abs(transform.localScale.x), sy = Math.Abs(transform.localScale.y);
-                return new Bounds(transform.position + new Vector3(offset.x * sx, offset.y * sy), new Vector3(size.x * sx, size.y * sy));
+                return new Bounds(transform.position, new Vector3(size.x * sx, size.y * sy));
             }
         }
     }

@@ -260,7 +260,7 @@ namespace UnityEngine {
         public static float timeSinceLevelLoad => (float)(PlayerLoop.now - PlayerLoop.levelLoadTime);
     }
 
-    public enum KeyCode { None, Space, Escape, UpArrow, DownArrow, RightArrow, LeftArrow }
+    public enum KeyCode { Space, Escape, UpArrow, DownArrow, RightArrow, LeftArrow }
 
     // Keys come from what the host holds each frame.
     public static class Input {
